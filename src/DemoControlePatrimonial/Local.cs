@@ -1,4 +1,4 @@
-using UR2RFIDMiddleware;
+using UR2RFIDMiddleware.Model;
 
 namespace DemoControlePatrimonial
 {

@@ -12,14 +12,14 @@ namespace DemoControlePatrimonial
    /// </summary>
    public partial class MonitorCadeiaSuprimento : Window
    {
-      private List<Local> locais = new List<Local>();
+      private List<DemoControlePatrimonial.Model.Local> locais = new List<DemoControlePatrimonial.Model.Local>();
 
       public MonitorCadeiaSuprimento()
       {
          InitializeComponent();
       }
 
-      public void DefineLocais(List<Local> lista)
+      public void DefineLocais(List<DemoControlePatrimonial.Model.Local> lista)
       {
          locais = lista;
       }
@@ -83,7 +83,7 @@ namespace DemoControlePatrimonial
             var items = EncontraLocais(tag.Id);
             if (items != null && items.Count > 0)
             {
-               foreach (Local item in items)
+               foreach (DemoControlePatrimonial.Model.Local item in items)
                {
                   AtivaItemCadeia(item);
                }
@@ -93,12 +93,12 @@ namespace DemoControlePatrimonial
          SingletonBaseClass<UR2RFIDMiddleware.DOTR900>.Instance().Memory.Clear();
       }
 
-      private List<Local> EncontraLocais(string tagid)
+      private List<DemoControlePatrimonial.Model.Local> EncontraLocais(string tagid)
       {
          return locais.FindAll(item => item.Tag.Id == tagid);
       }
 
-      private void AtivaItemCadeia(Local local)
+      private void AtivaItemCadeia(DemoControlePatrimonial.Model.Local local)
       {
          switch (local.Nome)
          {

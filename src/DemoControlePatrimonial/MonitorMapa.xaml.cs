@@ -8,13 +8,13 @@ using Data.Rio.Prefeitura;
 using DemoControlePatrimonial.Model;
 using Microsoft.Maps.MapControl.WPF;
 using UR2RFIDMiddleware.Model;
-using Ur2.Model.Mapa;
+using Garvavo.Model.Mapa;
 
 namespace DemoControlePatrimonial
 {
    public partial class MonitorMapa : Window
    {
-      List<Local> locais = new List<Local>();
+      List<DemoControlePatrimonial.Model.Local> locais = new List<DemoControlePatrimonial.Model.Local>();
       MapaOnibus mo = new MapaOnibus();
       DispatcherTimer dispatcherTimer = new DispatcherTimer();
 
@@ -23,7 +23,7 @@ namespace DemoControlePatrimonial
          InitializeComponent();
       }
 
-      public void DefineLocais(List<Local> lista)
+      public void DefineLocais(List<DemoControlePatrimonial.Model.Local> lista)
       {
          locais = lista;
       }
@@ -62,12 +62,12 @@ namespace DemoControlePatrimonial
          if (mo.Dados.Count == 0)
             return;
 
-         locais = new List<Local>();
+         locais = new List<DemoControlePatrimonial.Model.Local>();
 
          foreach (PosicaoOnibus onibus in mo.Dados)
          {
             if ((onibus.souValida()))
-            {locais.Add(new Local(onibus.ORDEM, onibus.ORDEM,new PontoMapa((double) onibus.LATITUDE, (double) onibus.LONGITUDE)));}
+            {locais.Add(new DemoControlePatrimonial.Model.Local(onibus.ORDEM, onibus.ORDEM,new PontoMapa((double) onibus.LATITUDE, (double) onibus.LONGITUDE)));}
          }
          MarcaLocaisMapa();
       }
@@ -87,7 +87,7 @@ namespace DemoControlePatrimonial
       #region Métodos Mapa
       private void MarcaLocaisMapa()
       {
-         foreach (Local local in locais)
+         foreach (DemoControlePatrimonial.Model.Local local in locais)
          {
             if (local.souValidoMapa)
             {

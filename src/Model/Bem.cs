@@ -11,7 +11,7 @@ namespace DemoControlePatrimonial
 		private string _descricao;
 		private decimal _valor;
 
-		List<Inventario> _inventarios = new List<Inventario>();
+		List<DemoControlePatrimonial.Model.Inventario> _inventarios = new List<DemoControlePatrimonial.Model.Inventario>();
 		RFIDTag _tag = new RFIDTag();
 		
 		public Bem()
@@ -67,7 +67,7 @@ namespace DemoControlePatrimonial
 			set { _valor = value; }
 		}
 
-		public List<Inventario> ObtemInventarios()
+		public List<DemoControlePatrimonial.Model.Inventario> ObtemInventarios()
 		{
 			return _inventarios;
 		}

@@ -1,4 +1,3 @@
-using DemoControlePatrimonial.Model.ItensSaveLoad;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 
