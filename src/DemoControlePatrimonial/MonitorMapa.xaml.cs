@@ -107,7 +107,7 @@ namespace DemoControlePatrimonial
       private void myMap_MouseDoubleClick(object sender, MouseButtonEventArgs e)
       {
          e.Handled = true;
-         System.Windows.Point mousePosition = e.GetPosition(this);
+         System.Windows.Point mousePosition = e.GetPosition(myMap);
          Microsoft.Maps.MapControl.WPF.Location pinLocation = myMap.ViewportPointToLocation(mousePosition);
          AdicionaPushpins(pinLocation);
       }
