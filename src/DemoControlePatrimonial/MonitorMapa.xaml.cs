@@ -39,10 +39,7 @@ namespace DemoControlePatrimonial
          if (mo.AtivaDesativaLeitura())
          {
             BusAtivoBt.Visibility = Visibility.Visible;
-            if (LinhaTb.Text.Length > 0)
-            {
-               mo.FiltroLinha=LinhaTb.Text;
-            }
+            mo.FiltroLinha=LinhaTb.Text;
             IniciaRelogio();
          }
          else
@@ -54,10 +51,7 @@ namespace DemoControlePatrimonial
 
       public void PosicoesOnibus2Locais()
       {
-         if (LinhaTb.Text.Length > 0)
-         {
-            mo.FiltroLinha = LinhaTb.Text;
-         }
+         mo.FiltroLinha = LinhaTb.Text;
          
          if (mo.Dados.Count == 0)
             return;
@@ -87,6 +81,7 @@ namespace DemoControlePatrimonial
       #region Métodos Mapa
       private void MarcaLocaisMapa()
       {
+         myMap.Children.Clear();
          foreach (DemoControlePatrimonial.Model.Local local in locais)
          {
             if (local.souValidoMapa)
