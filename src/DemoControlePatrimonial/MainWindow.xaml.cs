@@ -62,6 +62,11 @@ namespace DemoControlePatrimonial
         private void ParaLeitura()
         {
             SingletonBaseClass<DOTR900>.Instance().StopReading();
+            SingletonBaseClass<DOTR900>.Instance().Changed -= new DOTR900.ProcessReadEventHandler(AtualizaTagBem);
+            SingletonBaseClass<DOTR900>.Instance().Changed -= new DOTR900.ProcessReadEventHandler(AtualizaTagPessoa);
+            SingletonBaseClass<DOTR900>.Instance().Changed -= new DOTR900.ProcessReadEventHandler(AtualizaTagLocal);
+            SingletonBaseClass<DOTR900>.Instance().Changed -= new DOTR900.ProcessReadEventHandler(AtualizaUsuarioTag);
+            SingletonBaseClass<DOTR900>.Instance().Changed -= new DOTR900.ProcessReadEventHandler(AtualizaLocalInventario);
         }
 
         private void DeviceAtivo()
@@ -118,7 +123,7 @@ namespace DemoControlePatrimonial
             {
                 valor = 0;
             }
-            bens.Add(new Bem(BensDescricaoTextbox.Text, BensDataDatetimePicker.DisplayDate, valor, BensTagTextbox.Text));
+            bens.Add(new Bem(BensDescricaoTextbox.Text, BensDataDatetimePicker.SelectedDate.Value, valor, BensTagTextbox.Text));
             LimpaCamposBem();
         }
 
@@ -183,7 +188,7 @@ namespace DemoControlePatrimonial
         private void LimpaCamposBem()
         {
             BensDescricaoTextbox.Text = string.Empty;
-            BensDataDatetimePicker.DisplayDate = DateTime.Now;
+            BensDataDatetimePicker.SelectedDate = DateTime.Now;
             BensValorTextbox.Text = string.Empty;
             BensTagTextbox.Text = string.Empty;
         }
@@ -193,7 +198,7 @@ namespace DemoControlePatrimonial
             DateTime data;
             bool resultado = true;
 
-            if (!DateTime.TryParse(BensDataDatetimePicker.DisplayDate.ToString(), out data))
+            if (!DateTime.TryParse(BensDataDatetimePicker.SelectedDate.ToString(), out data))
             {
                 BackgroundRed(BensDataDatetimePicker);
                 resultado = false;
@@ -285,6 +290,7 @@ namespace DemoControlePatrimonial
 
         private void BuscaLocalInventario()
         {
+            ParaLeitura();
             ColetaInventarioLocalSelecionadoLbl.Content = "Selecione tag local. Aguardando...";
             SingletonBaseClass<DOTR900>.Instance().Changed += new DOTR900.ProcessReadEventHandler(AtualizaLocalInventario);
             IniciaLeitura(false);
