@@ -1028,7 +1028,7 @@ namespace DemoControlePatrimonial
         }
         private void MoveBt_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            this.MoveTela(sender, e); ;
+            this.MoveTela(sender, e);
         }
         #endregion
 

@@ -60,7 +60,7 @@ namespace DemoControlePatrimonial
 
          foreach (PosicaoOnibus onibus in mo.Dados)
          {
-            if ((onibus.souValida()))
+            if (onibus.souValida())
             {locais.Add(new DemoControlePatrimonial.Model.Local(onibus.ORDEM, onibus.ORDEM,new PontoMapa((double) onibus.LATITUDE, (double) onibus.LONGITUDE)));}
          }
          MarcaLocaisMapa();
